@@ -45,8 +45,11 @@ public class Host
             case "up":
                 string[] xy = rest.Split(' ');
                 Input.mousePosition = new Vector3(Number(xy[0]), Number(xy[1]));
-                Input.mouseHeld = words[0] != "up";
+                Input.pressed = words[0] == "down";
+                Input.held = words[0] != "up";
+                Input.released = words[0] == "up";
                 PlayerLoop.Frame(1 / 60f);
+                Input.pressed = Input.released = false;
                 break;
             case "button":
                 Press(rest);

@@ -392,9 +392,8 @@ public class GameLogic : MonoBehaviour
 
     public void AddPoint()
     {
-        // Speed is worked out before the increment, so it lags one point behind.
-        SetGameSpeed();
         points++;
+        SetGameSpeed();
         pointNum.SetNumber(points);
     }
     public void AddPad()

@@ -57,7 +57,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
                 {
-                    if ((field.Attributes & FieldAttributes.NotSerialized) == 0)
+                    if (!field.IsDefined(typeof(NonSerializedAttribute)))
                     {
                         object value = field.GetValue(pair.Key);
                         field.SetValue(pair.Value, value is Object o && map.ContainsKey(o) ? map[o] : value);
@@ -313,7 +313,7 @@ namespace UnityEngine
         {
             scene.Clear();
             coroutines.Clear();
-            Input.mouseHeld = false;
+            Input.held = false;
             foreach (GameObject root in roots)
             {
                 Enter(root);
@@ -332,7 +332,6 @@ namespace UnityEngine
             clock += deltaTime;
             Time.time = (float)clock;
             Time.unscaledTime = (float)clock;
-            Input.NextFrame();
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 body.Move(deltaTime);

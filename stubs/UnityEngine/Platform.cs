@@ -17,23 +17,15 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The host sets mousePosition and mouseHeld before a frame; a press or release shows for that
-    /// frame.
+    /// The host sets the pointer before a frame: a press or a release lasts that frame, holding
+    /// lasts until the release.
     /// </summary>
     public static class Input
     {
         public static Vector3 mousePosition;
-        public static bool mouseHeld;
-        private static bool wasHeld;
-        private static bool pressed;
-        private static bool released;
-
-        internal static void NextFrame()
-        {
-            pressed = mouseHeld && !wasHeld;
-            released = !mouseHeld && wasHeld;
-            wasHeld = mouseHeld;
-        }
+        public static bool pressed;
+        public static bool held;
+        public static bool released;
 
         public static bool GetMouseButtonDown(int button)
         {
@@ -41,7 +33,7 @@ namespace UnityEngine
         }
         public static bool GetMouseButton(int button)
         {
-            return mouseHeld;
+            return held;
         }
         public static bool GetMouseButtonUp(int button)
         {
