@@ -51,16 +51,21 @@ public class Play
     }
 
     /// <summary>
-    /// A round that ends with the given number of gems taken.
+    /// A round that ends with the given number of gems taken; the run's first press shows help.
     /// </summary>
     public void Round(int gems)
     {
-        Run("button GameLogic.NewGame", "wait 0.7");
+        Run("button GameLogic.NewGame");
+        if (!game.gameActive)
+        {
+            Run("button GameLogic.NewGame");
+        }
+        Run("wait 0.7");
         for (int i = 0; i < gems; i++)
         {
             game.AddPoint();
         }
-        Run("fall");
+        Run("fall", "wait 0.1");
     }
 
     /// <summary>

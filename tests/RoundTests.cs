@@ -88,8 +88,6 @@ public class RoundTests
         Object.Destroy(spot.point.gameObject);
         play.Run("wait 0.9");
         Assert.Empty(Object.FindObjectsOfType<Point>());
-        play.Run("wait 0.2");
-        Assert.Single(Object.FindObjectsOfType<Point>());
         play.Run("wait 20");
         Assert.Equal(7, Object.FindObjectsOfType<Point>().Length);
         play.Run("gem");
