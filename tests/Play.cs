@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -48,6 +49,11 @@ public class Play
         {
             host.Run(line);
         }
+    }
+
+    public string OpenWindows()
+    {
+        return string.Join(" ", scene.windows.Where(w => w && w.activeInHierarchy).Select(w => w.name));
     }
 
     /// <summary>

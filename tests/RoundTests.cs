@@ -17,7 +17,7 @@ public class RoundTests
         Assert.Equal(registered, play.game.playerRegistered);
         Assert.Equal(registered, over.leaderboardButton.activeSelf);
         Assert.Equal(!registered, over.enterNameButton.activeSelf);
-        Assert.Equal(new[] { "Start" }, play.scene.windows.Where(w => w && w.activeInHierarchy).Select(w => w.name));
+        Assert.Equal("Start", play.OpenWindows());
     }
 
     [Fact]
@@ -30,7 +30,7 @@ public class RoundTests
         play.Run("button GameLogic.NewGame", "wait 0.5");
         Assert.Equal(new Vector2(0, 5), (Vector2)play.game.ball.transform.position);
         Assert.Equal("0 0", play.game.pointNum.text.text + " " + play.game.padNum.text.text);
-        Assert.Equal(new[] { "InGame" }, play.scene.windows.Where(w => w && w.activeInHierarchy).Select(w => w.name));
+        Assert.Equal("InGame", play.OpenWindows());
         Assert.Equal(1, play.game.gameSpeed);
         Assert.Equal(new Vector2(0, -6), Physics2D.gravity);
         play.Run("wait 0.2");
