@@ -1,5 +1,6 @@
 // The host's part: runs the engine's loop at 60 frames a second and reads the commands of
 // ../shared/GAME.md from standard input, one a line.
+using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -18,9 +19,9 @@ public class Host
 
     public static void Main()
     {
-        Application.quitting += () => System.Environment.Exit(0);
+        Application.quitting += () => Environment.Exit(0);
         Host host = new Host(new Scene());
-        for (string line; (line = System.Console.ReadLine()) != null;)
+        for (string line; (line = Console.ReadLine()) != null;)
         {
             host.Run(line);
         }
@@ -35,7 +36,7 @@ public class Host
             case "":
                 break;
             case "wait":
-                for (int i = (int)System.Math.Round(Number(rest) * 60); i > 0; i--)
+                for (int i = (int)Math.Round(Number(rest) * 60); i > 0; i--)
                 {
                     PlayerLoop.Frame(1 / 60f);
                 }
@@ -57,7 +58,7 @@ public class Host
             case "type":
                 if (!TouchScreenKeyboard.Close(rest))
                 {
-                    System.Console.WriteLine("no keyboard is open");
+                    Console.WriteLine("no keyboard is open");
                 }
                 break;
             case "hit":
@@ -70,7 +71,7 @@ public class Host
                 Show();
                 break;
             default:
-                System.Console.WriteLine("unknown command: " + line);
+                Console.WriteLine("unknown command: " + line);
                 break;
         }
     }
@@ -89,11 +90,11 @@ public class Host
         MethodInfo method = null;
         if (parts.Length == 2 && scene.scripts.TryGetValue(parts[0], out MonoBehaviour script))
         {
-            method = script.GetType().GetMethod(parts[1], System.Type.EmptyTypes);
+            method = script.GetType().GetMethod(parts[1], Type.EmptyTypes);
         }
         if (method == null)
         {
-            System.Console.WriteLine("no such button: " + name);
+            Console.WriteLine("no such button: " + name);
             return;
         }
         method.Invoke(scene.scripts[parts[0]], BindingFlags.DoNotWrapExceptions, null, null, null);
@@ -109,7 +110,7 @@ public class Host
         Collider2D ballCollider = ball ? ball.GetComponent<Collider2D>() : null;
         if (!ballCollider || !ballCollider.enabled)
         {
-            System.Console.WriteLine("no ball in play");
+            Console.WriteLine("no ball in play");
             return;
         }
         Vector2 p = ball.transform.position;
@@ -128,7 +129,7 @@ public class Host
             }
             else
             {
-                System.Console.WriteLine("no gem on the board");
+                Console.WriteLine("no gem on the board");
             }
             return;
         }
@@ -140,7 +141,7 @@ public class Host
             surface = pad ? pad.line.GetComponent<Collider2D>() : null;
             if (!surface || !surface.enabled)
             {
-                System.Console.WriteLine("no pad to hit");
+                Console.WriteLine("no pad to hit");
                 return;
             }
             normal = pad.transform.localRotation * new Vector3(0, 1, 0);
@@ -152,7 +153,7 @@ public class Host
             float top = game.boundsMax.y - p.y;
             float right = game.boundsMax.x - p.x;
             float left = p.x - game.boundsMin.x;
-            int wall = top < System.Math.Min(right, left) ? 0 : right < left ? 2 : 3;
+            int wall = top < Math.Min(right, left) ? 0 : right < left ? 2 : 3;
             surface = game.boundsCol[wall].GetComponent<Collider2D>();
             normal = wall == 0 ? new Vector2(0, -1) : new Vector2(wall == 2 ? -1 : 1, 0);
         }
@@ -168,18 +169,18 @@ public class Host
     private void Show()
     {
         GameLogic game = scene.game;
-        System.Console.WriteLine("windows: " + string.Join(", ", scene.windows.Where(w => w && w.activeInHierarchy).Select(w => w.name)));
+        Console.WriteLine("windows: " + string.Join(", ", scene.windows.Where(w => w && w.activeInHierarchy).Select(w => w.name)));
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.IsActive() && !string.IsNullOrEmpty(t.text)))
         {
-            System.Console.WriteLine("  " + text.gameObject.name + ": " + text.text.Replace("\n", " | ") + (text.color.Equals(Color.white) ? "" : " " + text.color));
+            Console.WriteLine("  " + text.gameObject.name + ": " + text.text.Replace("\n", " | ") + (text.color.Equals(Color.white) ? "" : " " + text.color));
         }
         foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.IsActive() && !i.color.Equals(Color.white) && i.color.a > 0))
         {
-            System.Console.WriteLine("  " + image.gameObject.name + " colour: " + image.color);
+            Console.WriteLine("  " + image.gameObject.name + " colour: " + image.color);
         }
-        System.Console.WriteLine(game.ball ? "ball: " + (Vector2)game.ball.transform.position + " velocity " + game.ball.rigidbody.velocity : "ball: none");
-        System.Console.WriteLine("pads: " + UnityEngine.Object.FindObjectsOfType<Pad>().Length + ", gems: " + UnityEngine.Object.FindObjectsOfType<Point>().Length);
-        System.Console.WriteLine("background: " + game.cam.backgroundColor);
-        System.Console.WriteLine("banner: " + (AndroidBannerClient.shown ? "shown" : "hidden"));
+        Console.WriteLine(game.ball ? "ball: " + (Vector2)game.ball.transform.position + " velocity " + game.ball.rigidbody.velocity : "ball: none");
+        Console.WriteLine("pads: " + UnityEngine.Object.FindObjectsOfType<Pad>().Length + ", gems: " + UnityEngine.Object.FindObjectsOfType<Point>().Length);
+        Console.WriteLine("background: " + game.cam.backgroundColor);
+        Console.WriteLine("banner: " + (AndroidBannerClient.shown ? "shown" : "hidden"));
     }
 }

@@ -53,7 +53,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "ballgame");
+                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ballgame");
                 Directory.CreateDirectory(path);
                 return path;
             }
