@@ -159,8 +159,8 @@ public class Host
         }
         Vector2 velocity = ball.rigidbody.velocity;
         ball.rigidbody.velocity = velocity - normal * (2 * Vector2.Dot(velocity, normal));
-        ContactPoint2D contact = new ContactPoint2D { collider = surface, point = p };
-        ball.gameObject.SendMessage("OnCollisionExit2D", new Collision2D { collider = surface, contacts = new[] { contact } });
+        // As in the engine, an exit carries no contact points.
+        ball.gameObject.SendMessage("OnCollisionExit2D", new Collision2D { collider = surface, contacts = new ContactPoint2D[0] });
     }
 
     /// <summary>

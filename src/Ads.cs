@@ -43,7 +43,7 @@ public class Ads : MonoBehaviour
         }
         else
         {
-            HideAd();
+            view.Hide();
         }
     }
 

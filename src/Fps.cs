@@ -18,9 +18,9 @@ public class Fps : MonoBehaviour
     private void LateUpdate()
     {
         frames++;
-        if (Time.time >= nextUpdate)
+        if (Time.unscaledTime >= nextUpdate)
         {
-            nextUpdate = Time.time + 1.0f / updateRate;
+            nextUpdate = Time.unscaledTime + 1.0f / updateRate;
             // Example: 30 frames in 0.5 s shows 60, and 500 ms / 30 shows 16.7.
             fpsText.text = (frames * updateRate) + "\n" + ((float)watch.ElapsedMilliseconds / (float)frames).ToString("F1");
             frames = 0;

@@ -60,6 +60,9 @@ public class GameOverScreen : MonoBehaviour {
             var reader = new BinaryReader( stream );
             char head = reader.ReadChar();
             char code = reader.ReadChar();
+            // any other reply leaves the upload button to try again
+            DisableLowerButtons( false );
+            uploadScoreButton.SetActive( true );
             // format: first char must be '#', followed by a digit
             if ( head == '#' ) {
                 // 1 = success: name already exists, correct ID given
@@ -139,6 +142,8 @@ public class GameOverScreen : MonoBehaviour {
             var stream = new MemoryStream( w.bytes );
             var reader = new BinaryReader( stream );
             char head = reader.ReadChar();
+            // any other reply leaves the register button to try again
+            EnableRegisterButton();
             if ( head == '#' ) {
                 byte code = reader.ReadByte();
                 // 1 = success: new name, store new player name
@@ -227,6 +232,9 @@ public class GameOverScreen : MonoBehaviour {
         }
         else {
             padsDiff = pads - bestPads;
+            if ( pointsDiff == 0 && padsDiff < 0 ) {
+                bestPads = pads;
+            }
         }
         pointsDiffText.text = ( pointsDiff > 0 ? "+" : string.Empty ) + pointsDiff.ToString();
         padsDiffText.text = ( padsDiff > 0 ? "+" : string.Empty ) + padsDiff.ToString();

@@ -168,11 +168,12 @@ public class LeaderboardScreen : MonoBehaviour
 			{
 				e.ToString();
 				GameLogic.i.OpenError("Data parse error.");
+				fields = 0;
 			}
 			//blank out (unclaimed) entries
 			for(int i=fields;i<14;i++)
 			{
-				// fields stays 0 after an error or code '2', so every row is cleared.
+				// fields is 0 after an error or code '2', so every row is cleared.
 				entries[i].Blank();
 			}
 			

@@ -87,6 +87,8 @@ namespace GoogleMobileAds.Android
         public void LoadAd(AdRequest request)
         {
             requests++;
+            // A loaded banner is shown at once, as on the device.
+            ShowBannerView();
             listener.FireAdLoaded();
         }
         public void ShowBannerView()
