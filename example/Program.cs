@@ -159,8 +159,7 @@ public class Host
         }
         Vector2 velocity = ball.rigidbody.velocity;
         ball.rigidbody.velocity = velocity - normal * (2 * Vector2.Dot(velocity, normal));
-        // As in the engine, an exit carries no contact points.
-        ball.gameObject.SendMessage("OnCollisionExit2D", new Collision2D { collider = surface, contacts = new ContactPoint2D[0] });
+        ball.gameObject.SendMessage("OnCollisionExit2D", new Collision2D { collider = surface });
     }
 
     /// <summary>

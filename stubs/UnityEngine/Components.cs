@@ -59,13 +59,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public ContactPoint2D[] contacts;
-    }
-
-    public struct ContactPoint2D
-    {
-        public Collider2D collider;
-        public Vector2 point;
     }
 
     public class SpriteRenderer : Component
