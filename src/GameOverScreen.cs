@@ -50,7 +50,7 @@ public class GameOverScreen : MonoBehaviour {
         if ( wwwError( w, 2 ) ) {
             if ( !conErrorWarned ) {
                 conErrorWarned = true;
-                GameLogic.i.OpenError( "Cannot upload score: Check connection and try again." );
+                GameLogic.i.OpenError( GameLogic.errorMsgScoreSend );
             }
             DisableLowerButtons( false );
             uploadScoreButton.SetActive( true );
@@ -71,7 +71,7 @@ public class GameOverScreen : MonoBehaviour {
                 }
                 // 2 = failed: name exists, but wrong ID
                 else if ( code == '2' ) {
-                    GameLogic.i.OpenError( "Cannot upload score: ID mismatch." );
+                    GameLogic.i.OpenError( GameLogic.errorMsgScoreMismatch );
                     GameLogic.i.playerRegistered = false;
                     UpdateEnterNameButton();
                     EnableRegisterButton();
@@ -135,7 +135,7 @@ public class GameOverScreen : MonoBehaviour {
         WWW w = new WWW( registerURL, form );
         yield return w;
         if ( wwwError( w, 2 ) ) {
-            GameLogic.i.OpenError( "Cannot connect to server." );
+            GameLogic.i.OpenError( GameLogic.errorMsgNoConnection );
             EnableRegisterButton();
         }
         else {
@@ -156,17 +156,17 @@ public class GameOverScreen : MonoBehaviour {
                 }
                 // 2 = failed: name exists
                 else if ( code == '2' ) {
-                    GameLogic.i.OpenError( "Name is already taken." );
+                    GameLogic.i.OpenError( GameLogic.errorMsgNameTaken );
                     EnableRegisterButton();
                 }
                 // 3 = failed: bad name
                 else if ( code == '3' ) {
-                    GameLogic.i.OpenError( "Name cannot contain numbers or symbols." );
+                    GameLogic.i.OpenError( GameLogic.errorMsgNameError );
                     EnableRegisterButton();
                 }
                 // 4 = failed: bad length
                 else if ( code == '4' ) {
-                    GameLogic.i.OpenError( "Name must be 2-12 letters long." );
+                    GameLogic.i.OpenError( GameLogic.errorMsgNameInput );
                     EnableRegisterButton();
                 }
             }

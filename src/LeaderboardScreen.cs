@@ -126,7 +126,7 @@ public class LeaderboardScreen : MonoBehaviour
 		
 		if(wwwError(w, 2) == true)
 		{
-			GameLogic.i.OpenError("Cannot connect to server.");
+			GameLogic.i.OpenError(GameLogic.errorMsgNoConnection);
 		}
 		else
 		{
