@@ -14,10 +14,10 @@ public class ConfigFile
         // Write errors are ignored, so the name is just not saved.
         try
         {
-            FileStream mem = File.Create(filePath);
-            BinaryWriter reader = new BinaryWriter(mem);
-            reader.Write(GameLogic.i.playerName);
-            mem.Close();
+            FileStream file = File.Create(filePath);
+            BinaryWriter writer = new BinaryWriter(file);
+            writer.Write(GameLogic.i.playerName);
+            file.Close();
         }
         catch (Exception)
         {
@@ -25,30 +25,30 @@ public class ConfigFile
     }
     public static void ReadConfig()
     {
-        FileStream mem = null;
+        FileStream file = null;
         try
         {
             if (!File.Exists(filePath))
             {
                 // A single zero byte is a valid empty string, so a fresh file reads back as an
                 // empty name.
-                mem = File.Create(filePath);
-                BinaryWriter writer = new BinaryWriter(mem);
+                file = File.Create(filePath);
+                BinaryWriter writer = new BinaryWriter(file);
                 writer.Write((byte)0);
-                mem.Close();
+                file.Close();
                 ReadConfig();
             }
             else
             {
-                mem = File.OpenRead(filePath);
-                BinaryReader reader = new BinaryReader(mem);
+                file = File.OpenRead(filePath);
+                BinaryReader reader = new BinaryReader(file);
                 GameLogic.i.playerName = reader.ReadString();
-                mem.Close();
+                file.Close();
             }
         }
         catch (EndOfStreamException)
         {
-            mem.Close();
+            file.Close();
             WriteConfig();
         }
     }
