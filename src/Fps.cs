@@ -22,7 +22,7 @@ public class Fps : MonoBehaviour
         {
             nextUpdate = Time.unscaledTime + 1.0f / updateRate;
             // Example: 30 frames in 0.5 s shows 60, and 500 ms / 30 shows 16.7.
-            fpsText.text = (frames * updateRate) + "\n" + ((float)watch.ElapsedMilliseconds / (float)frames).ToString("F1");
+            fpsText.text = (frames * updateRate) + "\n" + ((float)watch.ElapsedMilliseconds / frames).ToString("F1");
             frames = 0;
             watch.Reset();
             watch.Start();

@@ -378,7 +378,7 @@ public class GameLogic : MonoBehaviour
 
     public void SpawnPoint()
     {
-        Vector2 ballPos = (Vector2)ball.transform.position;
+        Vector2 ballPos = ball.transform.position;
         // Random free spots are tried up to 16 times; if all are too near the ball, nothing
         // spawns.
         int test = 16;

@@ -56,8 +56,7 @@ public class GameOverScreen : MonoBehaviour {
             uploadScoreButton.SetActive( true );
         }
         else {
-            var stream = new MemoryStream( w.bytes );
-            var reader = new BinaryReader( stream );
+            var reader = new BinaryReader( new MemoryStream( w.bytes ) );
             char head = reader.ReadChar();
             char code = reader.ReadChar();
             // any other reply leaves the upload button to try again
@@ -139,8 +138,7 @@ public class GameOverScreen : MonoBehaviour {
             EnableRegisterButton();
         }
         else {
-            var stream = new MemoryStream( w.bytes );
-            var reader = new BinaryReader( stream );
+            var reader = new BinaryReader( new MemoryStream( w.bytes ) );
             char head = reader.ReadChar();
             // any other reply leaves the register button to try again
             EnableRegisterButton();
@@ -222,9 +220,8 @@ public class GameOverScreen : MonoBehaviour {
         // update UI:
         pointsText.text = points.ToString();
         padsText.text = pads.ToString();
-        int pointsDiff = 0;
+        int pointsDiff = points - bestPoints;
         int padsDiff = 0;
-        pointsDiff = points - bestPoints;
         if ( points > bestPoints ) {
             bestPoints = points;
             bestPads = pads;

@@ -164,9 +164,8 @@ public class LeaderboardScreen : MonoBehaviour
 					}
 				}
 			}
-			catch(Exception e)
+			catch(Exception)
 			{
-				e.ToString();
 				GameLogic.i.OpenError("Data parse error.");
 				fields = 0;
 			}
