@@ -31,14 +31,14 @@ public class Ball : MonoBehaviour
     private void OnCollisionExit2D(Collision2D col)
     {
         // An exit carries no contact points, so the collider left and the ball's position are used.
-        bool isTag = col.collider.CompareTag("Pad");
-        if (isTag)
+        bool hitPad = col.collider.CompareTag("Pad");
+        if (hitPad)
         {
             col.collider.GetComponent<PadCollision>().parent.Break();
             // Base speed 24 grows by half of the speed gain, e.g. gameSpeed 2 gives 24 * 1.5 = 36.
             rigidbody.velocity = rigidbody.velocity.normalized * (24 * (1 + ((GameLogic.i.gameSpeed - 1) * 0.5f)));
         }
-        GameLogic.i.EmitHitParticle(transform.position, isTag);        
+        GameLogic.i.EmitHitParticle(transform.position, hitPad);        
     }
     private void LateUpdate()
     {

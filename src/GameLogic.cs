@@ -306,12 +306,12 @@ public class GameLogic : MonoBehaviour
         boundsMax = Camera.main.ViewportToWorldPoint(Vector3.one);
         // Wall colliders are made 20 units longer than the screen so nothing slips past the
         // corners.
-        Vector3 v1 = new Vector3(boundsMax.x * 2 + 20, 1, 1);
-        Vector3 v2 = new Vector3(boundsMax.y * 2 + 20, 1, 1);
-        boundsCol[0].localScale = v1;
-        boundsCol[1].localScale = v1;
-        boundsCol[2].localScale = v2;
-        boundsCol[3].localScale = v2;
+        Vector3 horizontalWallScale = new Vector3(boundsMax.x * 2 + 20, 1, 1);
+        Vector3 verticalWallScale = new Vector3(boundsMax.y * 2 + 20, 1, 1);
+        boundsCol[0].localScale = horizontalWallScale;
+        boundsCol[1].localScale = horizontalWallScale;
+        boundsCol[2].localScale = verticalWallScale;
+        boundsCol[3].localScale = verticalWallScale;
         boundsCol[0].position = new Vector3(0, boundsMax.y);
         boundsCol[1].position = new Vector3(0, boundsMin.y);
         boundsCol[2].position = new Vector3(boundsMax.x, 0);
@@ -381,9 +381,9 @@ public class GameLogic : MonoBehaviour
         Vector2 ballPos = ball.transform.position;
         // Random free spots are tried up to 16 times; if all are too near the ball, nothing
         // spawns.
-        int test = 16;
+        int tries = 16;
         if (unusedSpots.Count > 0)
-            for (bool success = false; !success && test > 0; test--)
+            for (bool success = false; !success && tries > 0; tries--)
             {
                 PointSpot spot = unusedSpots[Random.Range(0, unusedSpots.Count)];
                 success = spot.Occupy(ballPos);

@@ -134,22 +134,22 @@ public class LeaderboardScreen : MonoBehaviour
 			// then per row a string and two UInt16s.
 			BinaryReader reader = new BinaryReader(new MemoryStream(w.bytes));
 			
-			byte fields = 0;
+			byte rows = 0;
 			try
 			{
-				char b1 = reader.ReadChar();
-				char b2 = reader.ReadChar();
+				char head = reader.ReadChar();
+				char code = reader.ReadChar();
 				
-				if(b1 == '#')
+				if(head == '#')
 				{
-					if(b2 == '1')
+					if(code == '1')
 					{
 						// The page comes from the reply, so a find-me request lands on the
 						// player's page.
 						SetPage((int)reader.ReadUInt32());
 						
-						fields = reader.ReadByte();
-						for(int i=0;i<fields;i++)
+						rows = reader.ReadByte();
+						for(int i=0;i<rows;i++)
 						{
 							string name = reader.ReadString();
 							ushort points = reader.ReadUInt16();
@@ -158,7 +158,7 @@ public class LeaderboardScreen : MonoBehaviour
 							entries[i].Set(i+1+(page*14), name, points, pads);
 						}
 					}
-					else if(b2 == '2')
+					else if(code == '2')
 					{
 						GameLogic.i.OpenError("No score yet.");
 					}
@@ -167,12 +167,12 @@ public class LeaderboardScreen : MonoBehaviour
 			catch(Exception)
 			{
 				GameLogic.i.OpenError("Data parse error.");
-				fields = 0;
+				rows = 0;
 			}
 			//blank out (unclaimed) entries
-			for(int i=fields;i<14;i++)
+			for(int i=rows;i<14;i++)
 			{
-				// fields is 0 after an error or code '2', so every row is cleared.
+				// rows is 0 after an error or code '2', so every row is cleared.
 				entries[i].Blank();
 			}
 			
