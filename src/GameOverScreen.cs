@@ -47,21 +47,19 @@ public class GameOverScreen : MonoBehaviour {
         form.AddField( "pads", pads );
         WWW w = new WWW( uploadScoreURL, form );
         yield return w;
+        // no reply, or any reply but 1, 2 and 3, leaves the upload button to try again
+        DisableLowerButtons( false );
+        uploadScoreButton.SetActive( true );
         if ( wwwError( w, 2 ) ) {
             if ( !conErrorWarned ) {
                 conErrorWarned = true;
                 GameLogic.i.OpenError( GameLogic.errorMsgScoreSend );
             }
-            DisableLowerButtons( false );
-            uploadScoreButton.SetActive( true );
         }
         else {
             var reader = new BinaryReader( new MemoryStream( w.bytes ) );
             char head = reader.ReadChar();
             char code = reader.ReadChar();
-            // any other reply leaves the upload button to try again
-            DisableLowerButtons( false );
-            uploadScoreButton.SetActive( true );
             // format: first char must be '#', followed by a digit
             if ( head == '#' ) {
                 // 1 = success: name already exists, correct ID given
@@ -133,15 +131,14 @@ public class GameOverScreen : MonoBehaviour {
         form.AddField( "duid", duid, System.Text.Encoding.ASCII );
         WWW w = new WWW( registerURL, form );
         yield return w;
+        // every outcome but code 1 leaves the register button to try again
+        EnableRegisterButton();
         if ( wwwError( w, 2 ) ) {
             GameLogic.i.OpenError( GameLogic.errorMsgNoConnection );
-            EnableRegisterButton();
         }
         else {
             var reader = new BinaryReader( new MemoryStream( w.bytes ) );
             char head = reader.ReadChar();
-            // any other reply leaves the register button to try again
-            EnableRegisterButton();
             if ( head == '#' ) {
                 byte code = reader.ReadByte();
                 // 1 = success: new name, store new player name
@@ -155,17 +152,14 @@ public class GameOverScreen : MonoBehaviour {
                 // 2 = failed: name exists
                 else if ( code == '2' ) {
                     GameLogic.i.OpenError( GameLogic.errorMsgNameTaken );
-                    EnableRegisterButton();
                 }
                 // 3 = failed: bad name
                 else if ( code == '3' ) {
                     GameLogic.i.OpenError( GameLogic.errorMsgNameError );
-                    EnableRegisterButton();
                 }
                 // 4 = failed: bad length
                 else if ( code == '4' ) {
                     GameLogic.i.OpenError( GameLogic.errorMsgNameInput );
-                    EnableRegisterButton();
                 }
             }
             reader.Close();
